@@ -1,0 +1,7 @@
+public enum ItemRenderOrders
+{
+    Default,
+    UpgradeItems,
+    SecondChanceAmulet,
+    Money
+}

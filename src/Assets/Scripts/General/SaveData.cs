@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct SaveData
+{
+    public bool tutorialDone;
+    public PrimitiveItem[] Items;
+}

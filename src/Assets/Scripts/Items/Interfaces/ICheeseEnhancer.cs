@@ -1,0 +1,7 @@
+namespace Zenvarex.Items.Interfaces
+{
+    public interface ICheeseEnhancer
+    {
+        float CheeseValueMultiplier { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Zenvarex.Items.Interfaces
+{
+    public interface ICheeseTransformable
+    {
+        CheeseItem GetCheese();
+
+        bool CanBeTransformedIntoCheese { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Zenvarex.Items.Interfaces
+{
+    public interface ISaveableItem
+    {
+        PrimitiveItem ToPrimitiveItem();
+        InventoryItem GetInstanceUsingPrimitive(PrimitiveItem primitive);
+    }
+}

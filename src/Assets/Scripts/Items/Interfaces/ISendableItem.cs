@@ -1,0 +1,13 @@
+using Zenvarex.Items.Interfaces;
+
+namespace Zenvarex.Items.Interfaces
+{
+    public interface ISendableItem
+    {
+        bool CanSendToHome { get; }
+        bool CanSendToHomeOnDeath { get; }
+        public bool TrySendToHome();
+
+        public bool TrySendToHomeOnDeath();
+    }
+}

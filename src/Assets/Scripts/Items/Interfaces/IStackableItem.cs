@@ -1,0 +1,8 @@
+namespace Zenvarex.Items.Interfaces
+{
+    public interface IStackableItem
+    {
+        string GetItemStackingKey(bool atHome);
+        int[] GetItemOrderingKey(bool atHome);
+    }
+}

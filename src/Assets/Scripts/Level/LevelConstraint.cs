@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public delegate bool LevelConstraint(GameObject levelPrefab, LevelScript script, LevelPreset preset);

@@ -1,0 +1,16 @@
+using TMPro;
+using UnityEngine;
+
+public class ItemPickupMarkerText : MonoBehaviour
+{
+    public static void Spawn(string text, GameObject prefab, Transform root)
+    {
+        GameObject obj = Instantiate(prefab, root, false);
+        (obj.GetComponent<TextMeshProUGUI>() as TMP_Text).text = text;
+    }
+
+    public void OnAnimationEnd()
+    {
+        Destroy(gameObject);
+    }
+}
