@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Zenvarex.Entites.Player;
-using Zenvarex.GUI;
 using Zenvarex.Items.Interfaces;
 using UnityEngine;
 

@@ -180,7 +180,7 @@ public class PlayerInputController : MonoBehaviour
 
             return result;
         }
-        public bool ActivatedInBuffor(float bufforTime, bool expireAfter)
+        public bool ActivatedInBuffor(float bufforTime, bool expireAfter = true)
         {
             bool result = Time.time <= activationTime + bufforTime || pressedThisFrame;
 

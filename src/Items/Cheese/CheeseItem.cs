@@ -1,6 +1,5 @@
 using System.Linq;
 using Zenvarex.Entites.Player;
-using Zenvarex.GUI;
 using Zenvarex.Items.Interfaces;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Zenvarex.Entites.Player;
-using Zenvarex.GUI;
 using Zenvarex.Items.Interfaces;
 using UnityEngine;
 

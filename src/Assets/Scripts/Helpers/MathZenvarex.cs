@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Zenvarex.Helpers
 {
-    public struct MathZenvarex
+    public static class MathZenvarex
     {
         public const float UnityVelocityEpsilon = 1e-3f;
 
@@ -21,7 +21,7 @@ namespace Zenvarex.Helpers
         /// Method for acquiring randomly chosen value from given array
         /// </summary>
         /// <returns>Randomly chosen value</returns>
-        public static T GetRandomFromArray<T>(T[] choices)
+        public static T GetRandomFromArray<T>(this T[] choices)
         {
             return choices[UnityEngine.Random.Range(0, choices.Length)];
         }
