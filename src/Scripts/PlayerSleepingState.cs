@@ -51,6 +51,9 @@ public class PlayerSleepingState : PlayerState
         if (base.CheckForTransitions())
             return true;
 
+        if (!finished)
+            return false;
+
         playerController.ChangeState(playerController.IdleState);
         return true;
     }

@@ -361,6 +361,9 @@ public class LevelManager : MonoBehaviour
 
     private void Update()
     {
+        DecreaseDayCycleTime();
+        RefreshDayCycleLight();
+
         if (InstantiatedLevels.Count > 0)
         {
             if (isTutorial)
