@@ -128,7 +128,7 @@ namespace UnityEngine
             if (SceneManager.pending is int index)
             {
                 SceneManager.pending = null;
-                foreach (var go in SceneObjects().Where(go => go.transform.parent is null && !go.keptOnLoad)) DestroyNow(go);
+                foreach (var go in objects.Where(go => !go.destroyed && go.transform.parent is null && !go.keptOnLoad).ToList()) DestroyNow(go);
                 objects.RemoveAll(go => go.destroyed);
                 SceneManager.Build(index);
                 DestroyPending();
