@@ -211,7 +211,7 @@ namespace UnityEngine
         {
             var source = (original as Component)?.gameObject ?? original as GameObject;
             var map = new Dictionary<Object, Object>();
-            var clone = Clone(source, map);
+            var clone = Clone(source, map, source.name + "(Clone)");
             foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)).ToList())
                 CopyFields(pair.Key, pair.Value, map);
             clone.transform.SetParent(parent, worldSpace);
@@ -220,9 +220,9 @@ namespace UnityEngine
             return (T)map[original];
         }
 
-        static GameObject Clone(GameObject source, Dictionary<Object, Object> map)
+        static GameObject Clone(GameObject source, Dictionary<Object, Object> map, string name)
         {
-            var clone = new GameObject(source.name + "(Clone)", source.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
+            var clone = new GameObject(name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
             clone.layer = source.layer;
             if (!source.activeSelf) clone.SetActive(false);
             map[source] = clone;
@@ -237,7 +237,7 @@ namespace UnityEngine
                 map[component] = copy;
             }
             foreach (var child in source.transform.children)
-                Clone(child.gameObject, map).transform.SetParent(clone.transform, false);
+                Clone(child.gameObject, map, child.name).transform.SetParent(clone.transform, false);
             return clone;
         }
 
