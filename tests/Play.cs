@@ -14,6 +14,7 @@ public static class Play
 
     public static Host Start(bool tutorialDone = true, string save = null)
     {
+        if (DataPath != null) Directory.Delete(DataPath, true);
         DataPath = Path.Combine(Path.GetTempPath(), "cheese-cat-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataPath);
         Environment.SetEnvironmentVariable("CHEESE_CAT_DATA", DataPath);
@@ -37,9 +38,9 @@ public static class Play
         return script;
     }
 
-    /// <summary>A child object of a spawned level, by name.</summary>
-    public static GameObject Find(this LevelScript level, string name) =>
-        level.transform.Cast<Transform>().First(t => t.name == name).gameObject;
+    /// <summary>A child object, by name.</summary>
+    public static GameObject Find(this Component parent, string name) =>
+        parent.transform.Cast<Transform>().First(t => t.name == name).gameObject;
 
     public static InventoryItem Give(string itemID)
     {
