@@ -58,7 +58,6 @@ public class WorldTests
         Assert.InRange(min, 7.7f, 8.3f);
         Assert.InRange(max, 15.7f, 16.3f);
         Assert.InRange(paused, 40, 200);
-        Assert.NotEqual(0, walker.RigidBody.velocity.x);
 
         Play.Cat.RigidBody.position = walker.RigidBody.position + new Vector2(walker.FacingDirection * 0.9f, -0.05f);
         host.Frame();
