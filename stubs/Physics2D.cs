@@ -28,7 +28,6 @@ namespace UnityEngine
 
     public abstract class Collider2D : Behaviour
     {
-        public abstract Bounds bounds { get; }
         internal abstract IEnumerable<Bounds> Boxes(Bounds region);
     }
 
@@ -37,7 +36,7 @@ namespace UnityEngine
         public Vector2 size = new Vector2(1, 1);
         public Vector2 offset;
 
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {
@@ -175,13 +174,9 @@ namespace UnityEngine.Tilemaps
 {
     public class TilemapCollider2D : Collider2D
     {
-        Tilemap Tilemap => GetComponent<Tilemap>();
-
-        public override Bounds bounds => Tilemap.CellBounds();
-
         internal override IEnumerable<Bounds> Boxes(Bounds region)
         {
-            var tilemap = Tilemap;
+            var tilemap = GetComponent<Tilemap>();
             var from = tilemap.WorldToCell(region.min);
             var to = tilemap.WorldToCell(region.max);
             for (int x = from.x; x <= to.x; x++)

@@ -1,6 +1,5 @@
 // Stand-in for Unity: tilemaps with unit cells, tiles and their data.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine.Tilemaps
 {
@@ -33,14 +32,6 @@ namespace UnityEngine.Tilemaps
             var data = new TileData();
             tile.GetTileData(cell, new ITilemap(), ref data);
             return data.colliderType != Tile.ColliderType.None;
-        }
-
-        internal Bounds CellBounds()
-        {
-            if (tiles.Count == 0) return new Bounds(transform.position, Vector3.zero);
-            int minX = tiles.Keys.Min(k => k.Item1), maxX = tiles.Keys.Max(k => k.Item1) + 1;
-            int minY = tiles.Keys.Min(k => k.Item2), maxY = tiles.Keys.Max(k => k.Item2) + 1;
-            return new Bounds(transform.position + new Vector3((minX + maxX) / 2f, (minY + maxY) / 2f), new Vector3(maxX - minX, maxY - minY));
         }
     }
 

@@ -104,7 +104,6 @@ namespace UnityEngine.InputSystem
             public InputActionPhase phase { get; }
             public CallbackContext(InputActionPhase phase, float value) { this.phase = phase; this.value = value; }
             public bool started => phase == InputActionPhase.Started;
-            public bool performed => phase == InputActionPhase.Performed;
             public bool canceled => phase == InputActionPhase.Canceled;
             public T ReadValue<T>() where T : struct => (T)(object)value;
         }
