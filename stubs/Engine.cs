@@ -16,7 +16,7 @@ namespace UnityEngine
         static readonly List<Object> toDestroy = new List<Object>();
         static readonly Dictionary<(Type, string), MethodInfo> callbacks = new Dictionary<(Type, string), MethodInfo>();
         static bool building;
-        internal static int frame;
+        static int frame;
 
         internal static IEnumerable<GameObject> SceneObjects() => objects.Where(go => !go.destroyed && !go.transform.root.gameObject.prefab).ToList();
 

@@ -27,11 +27,8 @@ namespace UnityEngine
         public static void DontDestroyOnLoad(Object target) => ((target as Component)?.gameObject ?? target as GameObject).transform.root.gameObject.keptOnLoad = true;
 
         public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object => Engine.Instantiate(original, parent, instantiateInWorldSpace);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            var clone = Engine.Instantiate(original, parent, false, position);
-            return clone;
-        }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
+            Engine.Instantiate(original, parent, false, position);
 
         /// <summary>The live scene objects' components of type T (the host's way to look around a scene).</summary>
         public static T[] FindObjectsOfType<T>() where T : class =>
