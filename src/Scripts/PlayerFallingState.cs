@@ -13,6 +13,7 @@ public class PlayerFallingState : PlayerInAirState
     public override void OnEnter()
     {
         base.OnEnter();
+        fallingStartPosition = playerController.RigidBody.position;
 
         if (CheckForTransitions())
         {
@@ -21,7 +22,6 @@ public class PlayerFallingState : PlayerInAirState
             return;
         }
 
-        fallingStartPosition = playerController.RigidBody.position;
         playerController.Animator.SetBool("fall", true);
     }
 
