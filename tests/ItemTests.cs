@@ -186,8 +186,10 @@ public class ItemTests
         host.Do("inventory");
         host.Do("click 4");
         Assert.Equal((2, 95), (Chest.GetItemsWithID("sackUpgrade").Count, Chest.GetItemsWithID("coin").Count));
+        host.Do("click 4");
+        Assert.Equal((3, 80), (Chest.GetItemsWithID("sackUpgrade").Count, Chest.GetItemsWithID("coin").Count));
         Assert.DoesNotContain("Click to upgrade", host.Do("hover 4"));
         host.Do("click 4");
-        Assert.Equal((2, 95), (Chest.GetItemsWithID("sackUpgrade").Count, Chest.GetItemsWithID("coin").Count));
+        Assert.Equal((3, 80), (Chest.GetItemsWithID("sackUpgrade").Count, Chest.GetItemsWithID("coin").Count));
     }
 }
