@@ -1,3 +1,5 @@
+using Zenvarex.Helpers;
+using Zenvarex.Entites;
 using Zenvarex.Entites.Player;
 using UnityEngine;
 using UnityEngine.Tilemaps;
@@ -41,7 +43,7 @@ public class PlayerFallingState : PlayerInAirState
         if (base.CheckForTransitions())
             return true;
 
-        if (GroundCheck() && playerController.RigidBody.velocity.y < 0.001f)
+        if (GroundCheck() && playerController.RigidBody.velocity.y < MathZenvarex.UnityVelocityEpsilon)
         {
             playerController.ApplyFallDamage(fallingStartPosition.y - playerController.RigidBody.position.y, 1 - NegatedFallDamage());
             playerController.Animator.SetTrigger("endFall");
@@ -76,7 +78,7 @@ public class PlayerFallingState : PlayerInAirState
     float NegatedFallDamage()
     {
         Bounds playerBounds = playerController.BoxCollider.bounds;
-        RaycastHit2D raycast = Physics2D.Raycast((Vector2)(playerBounds.center + new Vector3(-playerBounds.extents.x, 0)), Vector2.down, 0.1f + playerBounds.extents.y, playerController.GroundLayerMask);
+        RaycastHit2D raycast = Physics2D.Raycast((Vector2)(playerBounds.center + new Vector3(-playerBounds.extents.x, 0)), Vector2.down, EntityController.GroundCheckDistance + playerBounds.extents.y, playerController.GroundLayerMask);
         if (raycast)
         {
             Tilemap[] tilemaps = raycast.collider.gameObject.GetComponentsInChildren<Tilemap>();
@@ -93,7 +95,7 @@ public class PlayerFallingState : PlayerInAirState
                 }
         }
 
-        raycast = Physics2D.Raycast((Vector2)(playerBounds.center + new Vector3(playerBounds.extents.x, 0)), Vector2.down, 0.1f + playerBounds.extents.y, playerController.GroundLayerMask);
+        raycast = Physics2D.Raycast((Vector2)(playerBounds.center + new Vector3(playerBounds.extents.x, 0)), Vector2.down, EntityController.GroundCheckDistance + playerBounds.extents.y, playerController.GroundLayerMask);
         if (raycast)
         {
             Tilemap[] tilemaps = raycast.collider.gameObject.GetComponentsInChildren<Tilemap>();
@@ -110,7 +112,7 @@ public class PlayerFallingState : PlayerInAirState
                 }
         }
 
-        raycast = Physics2D.Raycast((Vector2)playerBounds.center, Vector2.down, 0.1f + playerBounds.extents.y, playerController.GroundLayerMask);
+        raycast = Physics2D.Raycast((Vector2)playerBounds.center, Vector2.down, EntityController.GroundCheckDistance + playerBounds.extents.y, playerController.GroundLayerMask);
         if (raycast)
         {
             Tilemap[] tilemaps = raycast.collider.gameObject.GetComponentsInChildren<Tilemap>();

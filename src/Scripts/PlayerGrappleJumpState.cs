@@ -1,3 +1,4 @@
+using Zenvarex.Helpers;
 using Zenvarex.Entites.Player;
 using UnityEngine;
 
@@ -32,7 +33,7 @@ public class PlayerGrappleJumpState : PlayerInAirState
         if (base.CheckForTransitions())
             return true;
 
-        if (GroundCheck() && playerController.RigidBody.velocity.y < 0.001f)
+        if (GroundCheck() && playerController.RigidBody.velocity.y < MathZenvarex.UnityVelocityEpsilon)
         {
             playerController.ChangeState(playerController.IdleState);
             return true;

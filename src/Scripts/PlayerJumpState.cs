@@ -1,3 +1,4 @@
+using Zenvarex.Helpers;
 using Zenvarex.Entites.Player;
 using UnityEngine;
 
@@ -35,7 +36,7 @@ public class PlayerJumpState : PlayerInAirState
         if (base.CheckForTransitions())
             return true;
 
-        if (GroundCheck() && playerController.RigidBody.velocity.y < 0.001f)
+        if (GroundCheck() && playerController.RigidBody.velocity.y < MathZenvarex.UnityVelocityEpsilon)
         {
             playerController.ChangeState(playerController.IdleState);
             return true;

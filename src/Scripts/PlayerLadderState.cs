@@ -1,3 +1,4 @@
+using Zenvarex.Entites;
 using Zenvarex.Entites.Player;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -18,7 +19,7 @@ public class PlayerLadderState : PlayerHangingState
         Bounds playerBounds = playerController.BoxCollider.bounds;
         Vector3 useForFeetInstead = playerBounds.center + new Vector3(0, playerBounds.extents.y);
 
-        RaycastHit2D raycast = Physics2D.Raycast((Vector2)useForFeetInstead, Vector2.right * playerController.FacingDirection, playerBounds.extents.x + 0.05f, playerController.GroundLayerMask);
+        RaycastHit2D raycast = Physics2D.Raycast((Vector2)useForFeetInstead, Vector2.right * playerController.FacingDirection, playerBounds.extents.x + EntityController.WallCheckDistance, playerController.GroundLayerMask);
 
         if (!raycast)
             return;

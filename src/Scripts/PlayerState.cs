@@ -1,3 +1,4 @@
+using Zenvarex.Entites;
 using Zenvarex.Entites.Player;
 using Zenvarex.Environment.Tilemap;
 using UnityEngine;
@@ -30,7 +31,7 @@ public abstract class PlayerState
             playerController.BoxCollider.bounds.size,
             0,
             Vector2.down,
-            0.1f,
+            EntityController.GroundCheckDistance,
             playerController.GroundLayerMask);
     }
     protected bool LedgeCheck(out Vector2 ledgePosition)
@@ -40,14 +41,14 @@ public abstract class PlayerState
         Bounds playerBounds = playerController.BoxCollider.bounds;
         Vector3 useForFeetInstead = playerBounds.center + new Vector3(0, playerBounds.extents.y);
 
-        RaycastHit2D raycast = Physics2D.Raycast((Vector2)useForFeetInstead, new Vector2(playerController.FacingDirection, 0), playerBounds.extents.x + 0.05f,
+        RaycastHit2D raycast = Physics2D.Raycast((Vector2)useForFeetInstead, new Vector2(playerController.FacingDirection, 0), playerBounds.extents.x + EntityController.WallCheckDistance,
             playerController.GroundLayerMask);
 
         if (!raycast)
             return false;
 
 
-        RaycastHit2D belowRaycast = Physics2D.Raycast(raycast.point + new Vector2(playerController.FacingDirection * 0.01f, 0.5f), Vector2.down, 0.5f, playerController.GroundLayerMask);
+        RaycastHit2D belowRaycast = Physics2D.Raycast(raycast.point + new Vector2(playerController.FacingDirection * 0.01f, EntityController.LedgeCheckDistance), Vector2.down, EntityController.LedgeCheckDistance, playerController.GroundLayerMask);
 
 
         if (Mathf.Approximately(belowRaycast.distance, 0))
@@ -79,7 +80,7 @@ public abstract class PlayerState
 
         Vector2 useForFeetInsteadV2 = (Vector2)useForFeetInstead;
 
-        RaycastHit2D raycast = Physics2D.Raycast(useForFeetInsteadV2, Vector2.right * playerController.FacingDirection, playerBounds.extents.x + 0.05f, playerController.GroundLayerMask);
+        RaycastHit2D raycast = Physics2D.Raycast(useForFeetInsteadV2, Vector2.right * playerController.FacingDirection, playerBounds.extents.x + EntityController.WallCheckDistance, playerController.GroundLayerMask);
 
         if (!raycast)
             return false;
@@ -107,8 +108,8 @@ public abstract class PlayerState
             return false;
 
         RaycastHit2D uperRaycast = Physics2D.Raycast(
-            useForFeetInsteadV2 - new Vector2(0f, 0.5f),
-            Vector2.right * playerController.FacingDirection, playerBounds.extents.x + 0.05f,
+            useForFeetInsteadV2 - new Vector2(0f, EntityController.LadderBottomCheckOffset),
+            Vector2.right * playerController.FacingDirection, playerBounds.extents.x + EntityController.WallCheckDistance,
             playerController.GroundLayerMask);
         if (!uperRaycast)
             return false;
@@ -124,7 +125,7 @@ public abstract class PlayerState
         Bounds playerBounds = playerController.BoxCollider.bounds;
         Vector3 useForFeetInstead = playerBounds.center + new Vector3(0, playerBounds.extents.y);
 
-        RaycastHit2D raycast = Physics2D.Raycast((Vector2)useForFeetInstead, Vector2.right * playerController.FacingDirection, playerBounds.extents.x + 0.05f, playerController.GroundLayerMask);
+        RaycastHit2D raycast = Physics2D.Raycast((Vector2)useForFeetInstead, Vector2.right * playerController.FacingDirection, playerBounds.extents.x + EntityController.WallCheckDistance, playerController.GroundLayerMask);
 
         if (raycast)
             return false;
@@ -137,7 +138,7 @@ public abstract class PlayerState
         Bounds playerBounds = playerController.BoxCollider.bounds;
 
 
-        RaycastHit2D raycast = Physics2D.Raycast((Vector2)playerBounds.center, Vector2.right * playerController.FacingDirection, playerBounds.extents.x + 0.05f, playerController.GroundLayerMask);
+        RaycastHit2D raycast = Physics2D.Raycast((Vector2)playerBounds.center, Vector2.right * playerController.FacingDirection, playerBounds.extents.x + EntityController.WallCheckDistance, playerController.GroundLayerMask);
 
         if (raycast)
             return false;
