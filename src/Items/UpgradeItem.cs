@@ -31,7 +31,7 @@ public class UpgradeItem : InventoryItem, IStackableItem, IUsableItem, IOptimize
         var data = base.GetRenderData(stackSize);
         var baseTooltip = data.DynamicTooltip;
         
-        data.RenderOrder = 1;
+        data.RenderOrder = (int)ItemRenderOrders.UpgradeItems;
         data.Number = $"{stackSize}/{MaxItemAmount}";
         
         data.DynamicTooltip = () =>
@@ -41,7 +41,7 @@ public class UpgradeItem : InventoryItem, IStackableItem, IUsableItem, IOptimize
                 tooltip += '\n' + description;
             var count = InventoryController.GetItemsWithID(ItemID).Count();
             if (prices.Length > count)
-                tooltip += $"\nClick to upgrade for <color=#00FF00>{prices[count]}</color> coins";
+                tooltip += $"\nClick to upgrade for <color={TooltipScript.AccentColor}>{prices[count]}</color> coins";
             return tooltip;
         };
         

@@ -206,7 +206,7 @@ public class CheeseItem : InventoryItem, ISendableItem, ISaveableItem, ISpoilabl
 
             if (InventoryController is PersistentInventoryController)
             {
-                tooltip += $"\nClick to sell for <color=#00FF00>{CurrentValue}</color> coins";
+                tooltip += $"\nClick to sell for <color={TooltipScript.AccentColor}>{CurrentValue}</color> coins";
                 return tooltip;
             }
             
@@ -215,34 +215,34 @@ public class CheeseItem : InventoryItem, ISendableItem, ISaveableItem, ISpoilabl
                 tooltip += "\nClick to send to home\n";
                 if (isSpoiled)
                 {
-                    tooltip += $"\n<color=#00FF00>Spoiled</color>";
+                    tooltip += $"\n<color={TooltipScript.AccentColor}>Spoiled</color>";
                 }
                 else if (isMoulded)
                 {
-                    tooltip += $"\n<color=#00FF00>Moldy</color>";
+                    tooltip += $"\n<color={TooltipScript.AccentColor}>Moldy</color>";
                     var trailsLeft = maxSectionsToSpoil - traversedSections;
-                    tooltip += $"\nWill spoil in <color=#00FF00>{trailsLeft}</color> trail{(trailsLeft > 1 ? "s" : "")}";
+                    tooltip += $"\nWill spoil in <color={TooltipScript.AccentColor}>{trailsLeft}</color> trail{(trailsLeft > 1 ? "s" : "")}";
                 }
                 else
                 {
                     var trailsLeft = maxSectionsToMould - traversedSections;
-                    tooltip += $"\nWill become moldy in <color=#00FF00>{trailsLeft}</color> trail{(trailsLeft > 1 ? "s" : "")}";
+                    tooltip += $"\nWill become moldy in <color={TooltipScript.AccentColor}>{trailsLeft}</color> trail{(trailsLeft > 1 ? "s" : "")}";
                 }
-                tooltip += $"\nValue: <color=#00FF00>{CurrentValue}</color>";
+                tooltip += $"\nValue: <color={TooltipScript.AccentColor}>{CurrentValue}</color>";
                 return tooltip;
             }
             
             if (isSpoiled)
             {
-                tooltip += $"\n<color=#00FF00>Spoiled</color>";
+                tooltip += $"\n<color={TooltipScript.AccentColor}>Spoiled</color>";
             }
             else if (isMoulded)
             {
-                tooltip += $"\n<color=#00FF00>Moldy</color>";
+                tooltip += $"\n<color={TooltipScript.AccentColor}>Moldy</color>";
             }
-            tooltip += $"\nHealth: <color=#00FF00>{restoresHealth}</color>";
-            tooltip += $"\nHunger: <color=#00FF00>{restoresHunger}</color>";
-            tooltip += $"\nValue: <color=#00FF00>{CurrentValue}</color>";
+            tooltip += $"\nHealth: <color={TooltipScript.AccentColor}>{restoresHealth}</color>";
+            tooltip += $"\nHunger: <color={TooltipScript.AccentColor}>{restoresHunger}</color>";
+            tooltip += $"\nValue: <color={TooltipScript.AccentColor}>{CurrentValue}</color>";
             
             return tooltip;
         };

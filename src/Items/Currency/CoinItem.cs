@@ -15,7 +15,7 @@ public class CoinItem : InventoryItem, IStackableItem, IOptimizedSaveableItem
     public override ItemRenderData GetRenderData(int stackSize)
     {
         var data = base.GetRenderData(stackSize);
-        data.RenderOrder = 3;
+        data.RenderOrder = (int)ItemRenderOrders.Money;
         if (stackSize >= 1000000)
         {
             var number = (stackSize / 1000000f).ToString();

@@ -26,7 +26,7 @@ public class HerbItem : InventoryItem, ICheeseEnhancer, IStackableItem
         var basicTooltip = data.DynamicTooltip;
         data.DynamicTooltip = () =>
         {
-            return basicTooltip() + $"\nCheese value multiplier: <color=#00FF00>{cheeseValueMultiplier + 1f}</color>";
+            return basicTooltip() + $"\nCheese value multiplier: <color={TooltipScript.AccentColor}>{cheeseValueMultiplier + 1f}</color>";
         };
         
         return data;

@@ -20,7 +20,7 @@ public class AmuletItem : InventoryItem, ISaveableItem
         var baseRenderData = base.GetRenderData(stackSize);
         var baseTooltip = baseRenderData.DynamicTooltip;
 
-        baseRenderData.RenderOrder = 2;
+        baseRenderData.RenderOrder = (int)ItemRenderOrders.SecondChanceAmulet;
         baseRenderData.Number = stackSize.ToString();
         baseRenderData.DynamicTooltip = new DynamicTooltip(
             () => {
