@@ -113,7 +113,7 @@ public class LevelManager : MonoBehaviour
         return !script.LevelType.HasFlag(LevelType.Home);
     });
 
-    private readonly LevelConstraint yLevelCheck = new LevelConstraint((level, script, prefab) =>
+    private readonly LevelConstraint yLevelCheck = new LevelConstraint((level, script, preset) =>
     {
         int diff = script.GetEndPosition().y - script.GetStartPosition().y;
         if (diff == 0)
@@ -127,17 +127,17 @@ public class LevelManager : MonoBehaviour
         return diffSign != Mathf.Sign(Instance.InstantiatedLevels[^1].GetEndPosition().y - target);
     });
 
-    private readonly LevelConstraint connectorCheck = new LevelConstraint((level, script, prefab) =>
+    private readonly LevelConstraint connectorCheck = new LevelConstraint((level, script, preset) =>
     {
-        return Instance.InstantiatedLevels[^1].GetComponent<LevelScript>().SpawnConnectorOnNextLevel == script.LevelType.HasFlag(LevelType.Connector);
+        return Instance.InstantiatedLevels[^1].SpawnConnectorOnNextLevel == script.LevelType.HasFlag(LevelType.Connector);
     });
 
-    private readonly LevelConstraint isStartCheck = new LevelConstraint((level, script, prefab) =>
+    private readonly LevelConstraint isStartCheck = new LevelConstraint((level, script, preset) =>
     {
         return script.LevelType.HasFlag(LevelType.Home);
     });
 
-    private readonly LevelConstraint campCheck = new LevelConstraint((level, script, prefab) =>
+    private readonly LevelConstraint campCheck = new LevelConstraint((level, script, preset) =>
     {
         bool shouldBeSelected = Instance.expectedCompletionTimeFromLastCamp + script.ExpectedCompletionTime >= Instance.timeBetweenCamps;
 
@@ -180,19 +180,18 @@ public class LevelManager : MonoBehaviour
 
     public void SpawnLevel(LevelPreset preset)
     {
-        var levelPreset = preset;
-        var keikl = InstantiatedLevels.Count != 0 ? InstantiatedLevels[^1].GetEndPosition() + new Vector2Int(1, 0) : new Vector2Int(-1, 0);
-        SpawnLevel(levelPreset, keikl);
+        var position = InstantiatedLevels.Count != 0 ? InstantiatedLevels[^1].GetEndPosition() + new Vector2Int(1, 0) : new Vector2Int(-1, 0);
+        SpawnLevel(preset, position);
     }
 
     public void SpawnLevel()
     {
         var levelPreset = GetLevelsWithContraints(
-            new LevelConstraint(notStartCheck),
-            new LevelConstraint(connectorCheck),
-            new LevelConstraint(campCheck),
-            new LevelConstraint(yLevelCheck),
-            new LevelConstraint(levelBreakCheck)
+            notStartCheck,
+            connectorCheck,
+            campCheck,
+            yLevelCheck,
+            levelBreakCheck
             ).GetRandomFromArray();
 
 
@@ -345,7 +344,7 @@ public class LevelManager : MonoBehaviour
     {
         if (!isTutorial)
         {
-            SpawnLevel(GetLevelsWithContraints(new LevelConstraint(isStartCheck)).GetRandomFromArray());
+            SpawnLevel(GetLevelsWithContraints(isStartCheck).GetRandomFromArray());
         }
         else
         {
