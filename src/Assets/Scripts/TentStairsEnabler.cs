@@ -42,9 +42,9 @@ public class TentStairsEnabler : MonoBehaviour
 
         while (elapsedTime < time) {
             float value = elapsedTime / time;
-            Color new3 = stairsTilemap.color;
-            new3.a = value;
-            stairsTilemap.color = new3;
+            Color color = stairsTilemap.color;
+            color.a = value;
+            stairsTilemap.color = color;
 
             elapsedTime += Time.deltaTime;
             yield return null;

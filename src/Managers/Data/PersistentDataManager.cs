@@ -83,18 +83,18 @@ public class PersistentDataManager : MonoBehaviour
         if (saveData == null)
             return;
 
-        SaveData valueOrDefault = saveData.Value;
-        TutorialDone = valueOrDefault.tutorialDone;
+        SaveData loadedSaveData = saveData.Value;
+        TutorialDone = loadedSaveData.tutorialDone;
 
         InventoryController.DeleteAllItems();
 
-        var deserializedItems = valueOrDefault.Items.Where(primitive => primitive.IsOptimizedSave == false)
+        var deserializedItems = loadedSaveData.Items.Where(primitive => primitive.IsOptimizedSave == false)
                                               .Select(primitive =>
                                                           ((ISaveableItem)
                                                               ItemPresetsGallery.GetItemExample(primitive.ItemID))
                                                           .GetInstanceUsingPrimitive(primitive));
         deserializedItems = deserializedItems.Concat(
-            valueOrDefault.Items.Where(primitive => primitive.IsOptimizedSave)
+            loadedSaveData.Items.Where(primitive => primitive.IsOptimizedSave)
                           .Select(primitive =>
                                       ((IOptimizedSaveableItem)
                                           ItemPresetsGallery.GetItemExample(primitive.ItemID))
