@@ -1,6 +1,5 @@
 using Zenvarex.Entites;
 using Zenvarex.Entites.Player;
-using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.Tilemaps;
 using Zenvarex.Environment.Tilemap;

@@ -1,5 +1,3 @@
-using Zenvarex.Items.Interfaces;
-
 namespace Zenvarex.Items.Interfaces
 {
     public interface ISendableItem

@@ -16,14 +16,14 @@ public class LevelManager : MonoBehaviour
     [SerializeField] private Image crossfadeImage;
     [SerializeField] private Animator crossfadeAnimator;
     public Animator CrossfadeAnimator => crossfadeAnimator;
-    [HeaderAttribute("Scene transition")]
+    [Header("Scene transition")]
     [SerializeField] private float sceneTransitionTime = 1f;
     public float SceneTransitionTime => sceneTransitionTime;
 
 
     [SerializeField] private int spawnDistance = 50;
     [SerializeField] private int despawnDistance = 50;
-    [HeaderAttribute("Level spawning")]
+    [Header("Level spawning")]
     [SerializeField] private float timeBetweenCamps;
     [SerializeField] private MathZenvarex.Range targetedHeight;
     [Space]
@@ -33,14 +33,14 @@ public class LevelManager : MonoBehaviour
 
     private LevelPreset[] levelPresetsArray;
 
-    [HeaderAttribute("References")]
+    [Header("References")]
     [SerializeField] private Rigidbody2D rigidBody;
 
-    [HeaderAttribute("Background")]
+    [Header("Background")]
     [SerializeField] private ParallaxBackground[] backgroundLayerControllers;
     [SerializeField] private Sprite[] mountainsBackground;
 
-    [HeaderAttribute("Day cycle")]
+    [Header("Day cycle")]
     [SerializeField] private float sleepingTransitionTime = 3f;
 
     [Space]

@@ -3,16 +3,16 @@ using UnityEngine;
 
 public class LevelScript : MonoBehaviour
 {
-    [HeaderAttribute("References")]
+    [Header("References")]
     [SerializeField] private Transform endTransform;
     [SerializeField] private Transform startTransform;
     [SerializeField] private GameObject boundariesTilemap;
     [SerializeField] private LevelScriptExtension levelScriptExtension;
-    [HeaderAttribute("Options")]
+    [Header("Options")]
     [SerializeField] private bool spawnConnectorOnNextLevel;
     [SerializeField] private bool activateBoundariesOnEnd;
 
-    [HeaderAttribute("Properties")]
+    [Header("Properties")]
     [SerializeField] private float expectedCompletionTime;
     [SerializeField] private LevelType levelType;
     [SerializeField] private LevelClimateType levelClimateType;
