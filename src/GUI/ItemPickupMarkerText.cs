@@ -6,7 +6,7 @@ public class ItemPickupMarkerText : MonoBehaviour
     public static void Spawn(string text, GameObject prefab, Transform root)
     {
         GameObject obj = Instantiate(prefab, root, false);
-        (obj.GetComponent<TextMeshProUGUI>() as TMP_Text).text = text;
+        obj.GetComponent<TextMeshProUGUI>().text = text;
     }
 
     public void OnAnimationEnd()

@@ -26,7 +26,7 @@ public abstract class PlayerState
 
     protected bool GroundCheck()
     {
-        return (bool)Physics2D.BoxCast(
+        return Physics2D.BoxCast(
             playerController.BoxCollider.bounds.center,
             playerController.BoxCollider.bounds.size,
             0,

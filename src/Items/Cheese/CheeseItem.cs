@@ -82,7 +82,7 @@ public class CheeseItem : InventoryItem, ISendableItem, ISaveableItem, ISpoilabl
             return false;
         
         ValueMultiplier *= onDeathValueMultiplier;
-        ValueMultiplier *= ((PersistentDataManager.InventoryController.GetItemsWithID("sackUpgrade").FirstOrDefault() as UpgradeItem)!).GetCurrentValue();
+        ValueMultiplier *= (PersistentDataManager.InventoryController.GetItemsWithID("sackUpgrade").FirstOrDefault() as UpgradeItem).GetCurrentValue();
         
         PersistentDataManager.InventoryController.ForceAddItem(this);
         PlayerController.Instance.InventoryGUIController.RefreshGUI();

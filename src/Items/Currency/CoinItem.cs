@@ -19,12 +19,12 @@ public class CoinItem : InventoryItem, IStackableItem, IOptimizedSaveableItem
         if (stackSize >= 1000000)
         {
             var number = (stackSize / 1000000f).ToString();
-            data.Number = number[..(Mathf.Min(3, number.Length) - 0)] + "M";
+            data.Number = number[..Mathf.Min(3, number.Length)] + "M";
         }
         else if (stackSize >= 1000)
         {
             var number = (stackSize / 1000f).ToString();
-            data.Number = number[..(Mathf.Min(3, number.Length) - 0)] + "K";
+            data.Number = number[..Mathf.Min(3, number.Length)] + "K";
         }
         
         return data;

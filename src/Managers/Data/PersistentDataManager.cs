@@ -128,8 +128,7 @@ public class PersistentDataManager : MonoBehaviour
     {
         try
         {
-            string serializeToString = JsonUtility.ToJson(saveData, jsonPrettyPrint);
-            File.WriteAllText(path, serializeToString);
+            File.WriteAllText(path, JsonUtility.ToJson(saveData, jsonPrettyPrint));
             return true;
         }
         catch (Exception ex)

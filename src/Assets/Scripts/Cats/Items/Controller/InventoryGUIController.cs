@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Zenvarex.Items.Interfaces;
@@ -57,7 +56,7 @@ public abstract class InventoryGUIController : MonoBehaviour
                                 return stackableItem.GetItemOrderingKey(UseAtHomeStacking).ElementAtOrDefault(index);
                             });
                     }
-                    return new ValueTuple<InventoryItem, int>(
+                    return (
                         ordered.First(),
                         groupedItems.Count()
                     );
@@ -85,7 +84,7 @@ public abstract class InventoryGUIController : MonoBehaviour
 
         stackedItems.Zip(slots,
                 (stackedItem, slot) => {
-                    return new ValueTuple<InventoryItem, int, GameObject>(stackedItem.Item1, stackedItem.Item2, slot);
+                    return (stackedItem.Item1, stackedItem.Item2, slot);
                 }
             )
             .ToList()
