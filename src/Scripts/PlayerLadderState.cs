@@ -154,9 +154,8 @@ public class PlayerLadderState : PlayerHangingState
         {
 
 
-            Vector2 gotoPos = playerController.RigidBody.position;
             Bounds bounds = playerController.BoxCollider.bounds;
-            playerController.RigidBody.position = gotoPos + new Vector2(bounds.size.x * playerController.FacingDirection, bounds.size.y);
+            playerController.RigidBody.position += new Vector2(bounds.size.x * playerController.FacingDirection, bounds.size.y);
             playerController.RigidBody.constraints = RigidbodyConstraints2D.FreezeRotation;
             playerController.RigidBody.gravityScale = playerController.StandardGravityScale;
             playerController.ChangeState(playerController.IdleState);

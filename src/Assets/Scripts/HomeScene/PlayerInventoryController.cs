@@ -25,9 +25,8 @@ public class PlayerInventoryController : InventoryController
         
         cheeses.ForEach((cheese) =>
         {
-            var item = cheese;
-            item.ValueMultiplier = cheeseValueMultiplier;
-            ForceAddItem(item);
+            cheese.ValueMultiplier = cheeseValueMultiplier;
+            ForceAddItem(cheese);
         });
 
         PlayerController.Instance.InventoryGUIController.RefreshGUI();

@@ -24,7 +24,6 @@ public struct PrimitiveItem
 
     public PrimitiveItem(string itemID, Type itemType)
     {
-        this = default(PrimitiveItem);
         this.ItemID = itemID;
         this.ItemType = itemType;
 
