@@ -43,6 +43,8 @@ public class ItemTests
         ((CheeseItem)Chest.GetItemsWithID("cowCheese")[0]).OnSectionTraversed();
         Assert.Contains("+Home Chest open", host.Do("inventory"));
         Assert.Equal("1: Coin [1.5K]\n2: Boots [1/3]\n3: Bedroll [1/3]\n4: Sack [1/3]\n5: Amulet [1/2]\n6: Cow cheese [2]", Slots(host));
+        ToChest("coin", 11000);
+        Assert.StartsWith("1: Coin [12K]", Slots(host));
         Assert.Contains("-Home Chest open", host.Do("inventory"));
 
         host.Visit("meadow");

@@ -19,12 +19,12 @@ public class CoinItem : InventoryItem, IStackableItem, IOptimizedSaveableItem
         if (stackSize >= 1000000)
         {
             var number = (stackSize / 1000000f).ToString();
-            data.Number = number[..Mathf.Min(3, number.Length)] + "M";
+            data.Number = number[..Mathf.Min(3, number.Length)].TrimEnd('.', ',') + "M";
         }
         else if (stackSize >= 1000)
         {
             var number = (stackSize / 1000f).ToString();
-            data.Number = number[..Mathf.Min(3, number.Length)] + "K";
+            data.Number = number[..Mathf.Min(3, number.Length)].TrimEnd('.', ',') + "K";
         }
         
         return data;
