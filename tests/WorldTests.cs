@@ -269,9 +269,9 @@ public class WorldTests
         Assert.All(X(), x => Assert.Equal(camera.position.x, x, 4));
 
         var wide = Sprite.Create(new Texture2D(640, 360), new Rect(0, 0, 640, 360), new Vector2(0.5f, 0.5f), 16);
-        layers[0].ChangeSprite(wide);
+        layers[0].With(("backgroundWidth", 60f)).ChangeSprite(wide);
         var renderer = layers[0].GetComponent<SpriteRenderer>();
-        Assert.Equal((wide, new Vector2(100, 22.5f)), (renderer.sprite, renderer.size));
+        Assert.Equal((wide, new Vector2(60, 22.5f)), (renderer.sprite, renderer.size));
     }
 
     [Fact]

@@ -57,6 +57,6 @@ public class ParallaxBackground : MonoBehaviour
         spriteRenderer.sprite = sprite;
 
         textureUnitSizeX = GetTextureUnitSizeX();
-        spriteRenderer.size = new Vector2(100, GetTextureUnitSizeY());
+        spriteRenderer.size = new Vector2(backgroundWidth, GetTextureUnitSizeY());
     }
 }
