@@ -53,7 +53,10 @@ public abstract class InteractableElement : MonoBehaviour
     }
     protected virtual void Awake()
     {
-        progressBar?.SetActive(false);
+        if (progressBar != null)
+        {
+            progressBar.SetActive(false);
+        }
 
         if (interactionIcon != null)
         {
