@@ -12,13 +12,19 @@ public class CampfireController : InteractableElement
     public void Extinguish()
     {
         IsFired = false;
-        effectsGameObject?.SetActive(false);
+        if (effectsGameObject != null)
+        {
+            effectsGameObject.SetActive(false);
+        }
     }
 
     protected override void Awake()
     {
         base.Awake();
-        effectsGameObject?.SetActive(false);
+        if (effectsGameObject != null)
+        {
+            effectsGameObject.SetActive(false);
+        }
     }
 
     protected override bool ElementActiveCondition()
@@ -45,7 +51,10 @@ public class CampfireController : InteractableElement
         IsFired = true;
         WasOnceFired = true;
 
-        effectsGameObject?.SetActive(true);
+        if (effectsGameObject != null)
+        {
+            effectsGameObject.SetActive(true);
+        }
 
         PlayerController.Instance.InventoryController.OnCampfireUse();
     }
